@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[DefaultExecutionOrder(1)]
 public class Billboard : MonoBehaviour
 {
     public PersonalInfo[] personalInfo;                                                 //每个人的个人信息

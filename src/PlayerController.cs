@@ -6,6 +6,7 @@ using UnityEngine;
 /// Reads joystick steering and handles the prop, shield and skill buttons, plus the skill cooldown
 /// shown on the button fill.
 /// </summary>
+[DefaultExecutionOrder(-1)]
 public class PlayerController : MonoBehaviour
 {
     public UISprite buffSprite;

@@ -1,0 +1,60 @@
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the server stand-in in this process on a free port, points the game's requests at it, and
+// loads a scene afresh for each test.
+public static class World
+{
+    static bool started;
+
+    public static void Load(string scene, int seed = 1)
+    {
+        if (!started)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            new GameServer.Server().Start(port);
+            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
+            Scenes.Register();
+            started = true;
+        }
+        PlayerPrefs.DeleteAll();
+        UnityEngine.Random.InitState(seed);
+        Engine.loggedExceptions.Clear();
+        Engine.LoadScene(scene);
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) Engine.Frame();
+    }
+
+    public static GameObject Find(string path) { return Engine.Find(path); }
+
+    public static T Get<T>(string path) { return Engine.Find(path).GetComponent<T>(); }
+
+    public static string Text(string path) { return Get<UILabel>(path).text; }
+
+    public static void Click(string path) { UICamera.Notify(Find(path), "OnClick", null); }
+
+    public static void Press(string path, bool pressed) { UICamera.Notify(Find(path), "OnPress", pressed); }
+
+    public static RoleFunction Npc(int i) { return Get<RoleFunction>("npc" + i); }
+
+    public static RoleFunction Player { get { return Get<RoleFunction>("player"); } }
+
+    // Places an object in the arena's units.
+    public static void Place(Component c, float x, float y) { c.transform.position = Find("").transform.TransformPoint(new Vector3(x, y, 0)); }
+
+    public static Vector3 At(Component c) { return Find("").transform.InverseTransformPoint(c.transform.position); }
+
+    public static void NoExceptions() { Assert.Empty(Engine.loggedExceptions.Select(e => e.ToString())); }
+}
