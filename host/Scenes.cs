@@ -161,10 +161,10 @@ public static class Scenes
         Transform obstacles = Add(root, "obstacleManager", 0, 0, null, typeof(ObstacleManager)).transform;
         foreach (Vector2 at in new[] { new Vector2(450, 450), new Vector2(-450, 450), new Vector2(-450, -450), new Vector2(450, -450) })
             Add(obstacles, "obstacle", at.x, at.y, "obstacle", typeof(UISprite), typeof(Obstacle), typeof(CircleCollider2D)).Radius(50);
-        Add(root, "wallRight", 1350, 0, "wall", typeof(BoxCollider2D)).Box(100, 2800);
-        Add(root, "wallLeft", -1350, 0, "wall", typeof(BoxCollider2D)).Box(100, 2800);
-        Add(root, "wallTop", 0, 1350, "wall", typeof(BoxCollider2D)).Box(2800, 100);
-        Add(root, "wallBottom", 0, -1350, "wall", typeof(BoxCollider2D)).Box(2800, 100);
+        Add(root, "wallRight", 1450, 0, "wall", typeof(BoxCollider2D)).Box(100, 3000);
+        Add(root, "wallLeft", -1450, 0, "wall", typeof(BoxCollider2D)).Box(100, 3000);
+        Add(root, "wallTop", 0, 1450, "wall", typeof(BoxCollider2D)).Box(3000, 100);
+        Add(root, "wallBottom", 0, -1450, "wall", typeof(BoxCollider2D)).Box(3000, 100);
     }
 
     static GameObject Role(Transform root, string name, string tag, float x, float y, params Type[] own)

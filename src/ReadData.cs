@@ -32,7 +32,7 @@ public class ReadData : MonoBehaviour
         string name = datas[index];
         if (names.Contains(name))
         {
-            name = GetName();
+            return GetName();
         }
         names.Add(name);
         return name;

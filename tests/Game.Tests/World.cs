@@ -13,7 +13,7 @@ public static class World
 {
     static bool started;
 
-    public static void Load(string scene, int seed = 1)
+    public static void Load(string scene, string useSkill = null, int seed = 1)
     {
         if (!started)
         {
@@ -27,6 +27,7 @@ public static class World
             started = true;
         }
         PlayerPrefs.DeleteAll();
+        if (useSkill != null) PlayerPrefs.SetString("useSkill", useSkill);
         UnityEngine.Random.InitState(seed);
         Engine.loggedExceptions.Clear();
         Engine.LoadScene(scene);
@@ -51,8 +52,12 @@ public static class World
 
     public static RoleFunction Player { get { return Get<RoleFunction>("player"); } }
 
-    // Places an object in the arena's units.
-    public static void Place(Component c, float x, float y) { c.transform.position = Find("").transform.TransformPoint(new Vector3(x, y, 0)); }
+    public static Transform Head(RoleFunction role) { return role.transform.Find("head"); }
+
+    // Places an object at a point in the arena's units, or a role so that its head is there.
+    public static void Place(Component c, Vector3 at) { c.transform.position = Find("").transform.TransformPoint(at); }
+
+    public static void PlaceHead(RoleFunction role, Vector3 at) { role.transform.position += Find("").transform.TransformPoint(at) - Head(role).position; }
 
     public static Vector3 At(Component c) { return Find("").transform.InverseTransformPoint(c.transform.position); }
 
