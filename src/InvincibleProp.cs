@@ -32,12 +32,13 @@ public class InvincibleProp : MonoBehaviour
     {
         if (other.tag == "head")
         {
+            int roleMaxPropCount = maxPropCount;
             if (other.transform.parent.GetComponent<RoleFunction>().useSkill == "propGain")
             {
-                maxPropCount = 3;
+                roleMaxPropCount = 3;
             }
             //无敌球数未达到上限才能继续叠加
-            if (other.transform.parent.GetComponent<RoleFunction>().invincibleCount < maxPropCount)
+            if (other.transform.parent.GetComponent<RoleFunction>().invincibleCount < roleMaxPropCount)
             {
                 other.transform.parent.GetComponent<RoleFunction>().invincibleCount++;
                 if (other.transform.parent.tag == "Player")

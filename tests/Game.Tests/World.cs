@@ -42,6 +42,8 @@ public static class World
 
     public static T Get<T>(string path) { return Engine.Find(path).GetComponent<T>(); }
 
+    public static T[] Children<T>(string path) { return Find(path).transform.Cast<Transform>().Select(t => t.GetComponent<T>()).Where(c => c != null).ToArray(); }
+
     public static string Text(string path) { return Get<UILabel>(path).text; }
 
     public static void Click(string path) { UICamera.Notify(Find(path), "OnClick", null); }
