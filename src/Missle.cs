@@ -24,7 +24,7 @@ public class Missle : MonoBehaviour
     {
         if (other.tag == "head")
         {
-            other.gameObject.SetActive(false);
+            gameObject.SetActive(false);
             timer = 0;
 
             RoleFunction self = parent.GetComponent<RoleFunction>();
@@ -34,18 +34,21 @@ public class Missle : MonoBehaviour
                 return;
             self.killCount++;
             parent.GetComponent<Skill>().noteSpeed = ((target.curSpeed * 10 - 5) / (0.1f + target.ranking * 0.01f)) * 0.001f;
+
+            target.Death();
+            target.Rebirth();
             if (parent.tag == "Player")
             {
                 self.viewFace.ShowKillLabel(self.killCount);
             }
-            other.gameObject.SetActive(false);
+            gameObject.SetActive(false);
             timer = 0;
         }
         else if (other.tag == "trail")
         {
             RoleFunction self = parent.GetComponent<RoleFunction>();
             RoleFunction target = other.GetComponent<Trail>().roleFunction;
-            if (target.isImmune || target.isDeath || target.transform == transform.parent)
+            if (target.isImmune || target.isDeath || target.transform == parent)
             {
                 return;
             }
@@ -59,7 +62,7 @@ public class Missle : MonoBehaviour
             {
                 self.viewFace.ShowKillLabel(self.killCount);
             }
-            other.gameObject.SetActive(false);
+            gameObject.SetActive(false);
             timer = 0;
         }
     }

@@ -1,0 +1,182 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SkillTests
+{
+    // Without food and rivals, so that only the skill changes the player.
+    static RoleFunction Start(string skill)
+    {
+        World.Load("Game", skill);
+        World.Find("foodManager").SetActive(false);
+        World.Frames(1);
+        for (int i = 0; i < 9; i++)
+        {
+            World.Npc(i).trail.gameObject.SetActive(false);
+            World.Npc(i).gameObject.SetActive(false);
+        }
+        World.Frames(69);
+        return World.Player;
+    }
+
+    static RoleFunction Rival(int i)
+    {
+        RoleFunction rival = World.Npc(i);
+        rival.useSkill = "";
+        rival.gameObject.SetActive(true);
+        rival.trail.gameObject.SetActive(true);
+        return rival;
+    }
+
+    // Runs frames with the player held at the arena's centre.
+    static void Held(int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            World.Frames(1);
+            World.Place(World.Player, Vector3.zero);
+            World.Player.trail.position = World.Player.transform.Find("node").position;
+        }
+    }
+
+    static float Fill() { return World.Get<UISprite>("Camera/skillBtn/skillSprite").fillAmount; }
+
+    [Theory]
+    [InlineData("air", 6)]
+    [InlineData("ice", 10)]
+    [InlineData("missle", 8)]
+    [InlineData("sword", 8)]
+    public void SkillButtonShowsTheIconAndRefillsOverTheCooldown(string skill, int cooldown)
+    {
+        Start(skill);
+        Assert.True(World.Find("Camera/skillBtn").activeSelf);
+        Assert.Equal("icon_" + skill, World.Get<UISprite>("Camera/skillBtn/skillSprite").spriteName);
+        World.Press("Camera/skillBtn", true);
+        Assert.Equal(0, Fill());
+        Held(cooldown * 30);
+        Assert.Equal(0.5f, Fill(), 1);
+        World.Press("Camera/skillBtn", true);
+        Assert.Equal(0.5f, Fill(), 1);
+        Held(cooldown * 30 + 2);
+        Assert.Equal(1, Fill());
+        World.NoExceptions();
+    }
+
+    [Fact]
+    public void AirAddsFourUntilFiveHundredUnits()
+    {
+        RoleFunction player = Start("air");
+        Vector3 start = World.At(player);
+        World.Press("Camera/skillBtn", true);
+        World.Frames(1);
+        Assert.Equal(4.5f, player.curSpeed, 4);
+        for (int i = 0; i < 60 && !player.GetComponent<Skill>().isAirEnd; i++) World.Frames(1);
+        Assert.Equal(0.5f, player.curSpeed, 4);
+        Assert.InRange(Vector3.Distance(start, World.At(player)), 500, 530);
+    }
+
+    [Fact]
+    public void IceStopsTheRoleBehindAWallThatKills()
+    {
+        RoleFunction player = Start("ice");
+        World.Press("Camera/skillBtn", true);
+        Vector3 at = World.At(player);
+        GameObject ice = World.Find("ice");
+        Assert.True(ice.activeSelf);
+        RoleFunction rival = Rival(3);
+        World.PlaceHead(rival, World.At(ice.transform));
+        World.Frames(60);
+        Assert.True(rival.isDeath);
+        Assert.Equal(1, player.killCount);
+        Assert.Equal(at, World.At(player));
+        World.Frames(61);
+        Assert.False(ice.activeSelf);
+        Assert.True(player.curSpeed > 0.5f);
+    }
+
+    [Fact]
+    public void MissleFliesAheadWhileTheRoleTurnsBackAndKillsWhatItHits()
+    {
+        RoleFunction player = Start("missle");
+        World.Press("Camera/skillBtn", true);
+        Missle missle = World.Children<Missle>("").Single(m => m.parent == player.transform);
+        Assert.True(missle.gameObject.activeSelf && player.isReverseMove);
+        Assert.Equal(100, player.reverseDis);
+        World.Frames(10);
+        Vector3 ahead = World.At(missle) + missle.transform.up * 60;
+        RoleFunction rival = Rival(5);
+        World.PlaceHead(rival, ahead);
+        World.Frames(3);
+        Assert.True(rival.isDeath);
+        Assert.True(World.Head(rival).gameObject.activeSelf);
+        Assert.False(missle.gameObject.activeSelf);
+        Assert.Equal(1, player.killCount);
+        World.Frames(60);
+        Assert.True(rival.gameObject.activeInHierarchy && World.Head(rival).gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void MissleSparesItsOwnersTrail()
+    {
+        RoleFunction player = Start("missle");
+        World.Frames(30);
+        World.Press("Camera/skillBtn", true);
+        Missle missle = World.Children<Missle>("").Single(m => m.parent == player.transform);
+        World.Frames(60);
+        Assert.True(player.trailCol.enabled);
+        player.curSpeed = 0;
+        World.Place(player.trail, World.At(missle) + missle.transform.up * 18);
+        World.Frames(1);
+        Assert.False(player.isDeath);
+        Assert.True(missle.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SwordDashesThreeTimesKillsAndShortensTheCooldown()
+    {
+        RoleFunction player = Start("sword");
+        Vector3 start = World.At(player), up = player.transform.up;
+        World.Press("Camera/skillBtn", true);
+        World.Frames(40);
+        float along = Vector3.Dot(World.At(player) - start, up);
+        Assert.Equal(150 + 40 * 3, along, 0);
+        World.Press("Camera/skillBtn", true);
+        Assert.True(Fill() < 0.2f);
+        player.GetComponent<Skill>().UseSword();
+        RoleFunction rival = Rival(6);
+        World.PlaceHead(rival, World.At(World.Find("player/sword").transform));
+        World.Frames(1);
+        Assert.True(rival.isDeath);
+        Assert.True(Fill() > 0.75f);
+        Assert.Equal(0, player.GetComponent<Skill>().swordTimer);
+    }
+
+    [Fact]
+    public void PassivesFlashAutoGainAndRewardGain()
+    {
+        RoleFunction player = Start("flash");
+        Assert.Equal("icon_flash", World.Get<UISprite>("Camera/buffSprite").spriteName);
+        Vector3 up = player.transform.up;
+        World.PlaceHead(player, World.At(World.Find("obstacleManager/obstacle").transform));
+        Vector3 at = World.At(player);
+        World.Frames(1);
+        Assert.False(player.isDeath);
+        Assert.Equal(0.6f, player.curSpeed, 4);
+        Assert.InRange(Vector3.Dot(World.At(player) - at, up), 110, 115);
+        World.PlaceHead(player, new Vector3(1400, 0, 0));
+        World.Frames(1);
+        Assert.True(player.isDeath);
+
+        player = Start("autoGain");
+        Held(300);
+        Assert.Equal(0.55f, player.curSpeed, 4);
+
+        World.Load("Game", "rewardGain");
+        World.Frames(1);
+        player = World.Player;
+        World.Place(World.Find("foodManager").transform.GetChild(0), World.At(World.Head(player)));
+        World.Frames(1);
+        Assert.Equal(0.621f, player.curSpeed, 4);
+        World.NoExceptions();
+    }
+}
