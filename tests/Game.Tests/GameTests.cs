@@ -208,4 +208,104 @@ public class GameTests
         Assert.True(crasher.isDeath && player.isDeath);
         World.NoExceptions();
     }
+
+    [Fact]
+    public void RivalsPlayAMinuteOnTheirOwn()
+    {
+        World.Load("Game");
+        World.Frames(2);
+        RoleFunction[] rivals = Enumerable.Range(0, 9).Select(World.Npc).ToArray();
+        Vector3[] start = rivals.Select(r => World.At(r)).ToArray();
+        var states = new System.Collections.Generic.HashSet<NpcAI.NpcState>();
+        var leaders = new System.Collections.Generic.HashSet<string>();
+        bool died = false, shielded = false, dropped = false, skilled = false, ate = false;
+        for (int frame = 0; frame < 3600; frame++)
+        {
+            int[] props = rivals.Select(r => r.propCount).ToArray();
+            float[] speeds = rivals.Select(r => r.curSpeed).ToArray();
+            int[] kills = rivals.Select(r => r.killCount).ToArray();
+            World.Frames(1);
+            foreach (RoleFunction r in rivals)
+            {
+                states.Add(r.GetComponent<NpcAI>().npcState);
+                Skill skill = r.GetComponent<Skill>();
+                died |= r.isDeath;
+                shielded |= r.isInvincible;
+                skilled |= skill.airTimer + skill.iceTimer + skill.missleTimer + skill.swordTimer > 0;
+            }
+            for (int i = 0; i < 9; i++)
+            {
+                dropped |= rivals[i].propCount < props[i] && !rivals[i].isDeath;
+                ate |= rivals[i].curSpeed > speeds[i] && rivals[i].killCount == kills[i] && speeds[i] > 0;
+            }
+            leaders.Add(World.Text("Camera/Billboard/rank0/nameLabel"));
+        }
+        Assert.All(Enumerable.Range(0, 9), i => Assert.True(Vector3.Distance(start[i], World.At(rivals[i])) > 100));
+        Assert.Superset(new System.Collections.Generic.HashSet<NpcAI.NpcState> { NpcAI.NpcState.Pursuit, NpcAI.NpcState.Avoid, NpcAI.NpcState.Eat }, states);
+        Assert.True(died && shielded && dropped && skilled && ate);
+        Assert.True(leaders.Count > 1);
+        Assert.True(rivals.Count(r => r.gameObject.activeSelf) >= 7);
+        Assert.All(rivals, r => Assert.InRange(System.Math.Max(System.Math.Abs(World.At(r).x), System.Math.Abs(World.At(r).y)), 0, 1400));
+        World.NoExceptions();
+    }
+
+    [Fact]
+    public void PauseHidesThePlayerAndContinueBringsItBack()
+    {
+        World.Load("Game");
+        World.Frames(2);
+        RoleFunction player = World.Player;
+        World.Click("Camera/pauseBtn");
+        Vector3 at = World.At(player);
+        World.Frames(30);
+        Assert.True(World.Find("Camera/mark").activeSelf && World.Find("Camera/pauseFace").activeSelf);
+        Assert.False(player.gameObject.activeSelf || player.trail.gameObject.activeSelf);
+        World.Click("Camera/pauseFace/continueBtn");
+        Assert.False(World.Find("Camera/mark").activeSelf || World.Find("Camera/pauseFace").activeSelf);
+        Assert.True(player.gameObject.activeSelf && player.trail.gameObject.activeSelf);
+        Assert.Equal(at, World.At(player));
+        World.Click("Camera/pauseBtn");
+        World.Click("Camera/pauseFace/backBtn");
+        World.Frames(1);
+        Assert.Equal("Menu", Engine.sceneName);
+        World.NoExceptions();
+    }
+
+    [Fact]
+    public void RoundEndShowsTheAccountAndPaysTheServer()
+    {
+        World.Load("Menu");
+        World.Frames(1);
+        PlayerPrefs.SetInt("musicEffect", 1);
+        Engine.LoadScene("Game");
+        World.Frames(2);
+        RoleFunction player = World.Player;
+        player.killCount = 2;
+        player.score = 1234;
+        player.playerMaxSpeed = 0.8f;
+        World.PlaceHead(player, new Vector3(-1400, 0, 0));
+        World.Frames(2);
+        Assert.True(World.Find("Camera/accountFace").activeSelf);
+        Assert.Equal("2", World.Text("Camera/accountFace/killCountLabel"));
+        Assert.Equal("8.00m/s", World.Text("Camera/accountFace/speedLabel"));
+        Assert.Equal("1234", World.Text("Camera/accountFace/scoreLabel"));
+        Assert.Equal("12", World.Text("Camera/accountFace/rewardLabel"));
+        Assert.Equal(12, MenuFace.GetServerGold());
+        WWWResult user = LitJson.JsonMapper.ToObject<WWWResult>(new WWW("http://game-server.example/users/" + PlayerPrefs.GetString("id")).text);
+        Assert.Equal(2, user.kill);
+
+        World.Click("Camera/accountFace/shareBtn");
+        Assert.Equal(1, World.Get<AudioSource>("Camera/accountFace/shareBtn").playCount);
+        World.Click("Camera/accountFace/restartBtn");
+        World.Frames(1);
+        Assert.Equal("Game", Engine.sceneName);
+        Assert.False(World.Find("Camera/accountFace").activeSelf);
+        World.Frames(2);
+        World.PlaceHead(World.Player, new Vector3(-1400, 0, 0));
+        World.Frames(2);
+        World.Click("Camera/accountFace/backBtn");
+        World.Frames(1);
+        Assert.Equal("Menu", Engine.sceneName);
+        World.NoExceptions();
+    }
 }

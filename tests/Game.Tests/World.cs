@@ -63,5 +63,5 @@ public static class World
 
     public static Vector3 At(Component c) { return Find("").transform.InverseTransformPoint(c.transform.position); }
 
-    public static void NoExceptions() { Assert.Empty(Engine.loggedExceptions.Select(e => e.ToString())); }
+    public static void NoExceptions() { Assert.Equal("", string.Join("\n", Engine.loggedExceptions)); }
 }
