@@ -62,7 +62,8 @@ public static class Scenes
         Add(shop, "shareBtn", 580, -320);
         Add(Add(shop, "skinBtn", -300, 320).transform, "Sprite", 0, 0);
         Add(Add(shop, "skillBtn", -150, 320).transform, "Sprite", 0, 0);
-        Add(Inactive(Add(shop, "desPanel", 0, 0)).transform, "desSprite", 0, 0);
+        // ShopFace places the description 210 pixels above the icon, so the panel sits lower.
+        Add(Inactive(Add(shop, "desPanel", 0, -180)).transform, "desSprite", 0, 0);
         Transform allRole = Add(shop, "allRole", 0, 0).transform;
         Transform haveRole = Add(shop, "haveRole", 0, 0).transform;
         Transform allSkill = Add(shop, "allSkill", 0, 0).transform;

@@ -16,7 +16,7 @@ public class SkillGrid : MonoBehaviour {
 
     void Start() {
         shopFace = transform.parent.parent.GetComponent<ShopFace>();
-        shopFace = transform.parent.parent.GetComponent<ShopFace>();
+        menuFace = shopFace.transform.parent.Find("menuFace").GetComponent<MenuFace>();
         skillSprite = transform.Find("skillSprite").GetComponent<UISprite>();
         skillNameSprite = transform.Find("skillNameSprite").GetComponent<UISprite>();
         buyBtn = transform.Find("buyBtn").GetComponent<UIButton>();
@@ -119,6 +119,7 @@ public class SkillGrid : MonoBehaviour {
         MenuFace.UpdateServerGold("-" + nowPrice);
         PlayerPrefs.SetInt(skillName,1);
         shopFace.UpdateShowGoldLabel();
+        menuFace.UpdateShowGold();
     
         goldSprite.enabled = false;
         priceLabel.enabled = false;
