@@ -6,6 +6,6 @@ cd "$(dirname "$0")"
 dotnet build Game.slnx -nologo -v q >&2
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll 5080 >/dev/null &
 server=$!
-trap 'kill $server' EXIT
+trap 'kill $server 2>/dev/null || true' EXIT
 until (exec 3<>/dev/tcp/127.0.0.1/5080) 2>/dev/null; do sleep 0.2; done
 http_proxy=http://127.0.0.1:5080 dotnet host/bin/Debug/net10.0/Host.dll
