@@ -142,7 +142,6 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public bool isDone { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
-        public string error { get; private set; }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
         public WWW(string url) : this(url, null) { }
@@ -154,14 +153,11 @@ namespace UnityEngine
             try
             {
                 using (HttpResponseMessage response = client.Send(request))
-                {
                     bytes = response.Content.ReadAsByteArrayAsync().Result;
-                    if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
-                }
             }
             catch (Exception e)
             {
-                error = e.Message;
+                Debug.Log("WWW " + url + ": " + e.Message);
             }
             isDone = true;
         }
