@@ -65,12 +65,10 @@ public class GameTests
         RoleFunction player = World.Player;
         PropManager manager = World.Get<PropManager>("propManager");
         Prop prop = World.Children<Prop>("propManager").First();
-        World.Place(prop, World.At(World.Head(player)));
-        World.Frames(1);
+        World.PickUp(prop, player);
         Assert.Equal("2", World.Text("Camera/propBtn/propLabel"));
         Assert.Contains((Vector2)prop.transform.localPosition, manager.resultPos);
-        World.Place(prop, World.At(World.Head(player)));
-        World.Frames(1);
+        World.PickUp(prop, player);
         Assert.Equal(2, player.propCount);
 
         World.Press("Camera/propBtn", true);
@@ -96,11 +94,7 @@ public class GameTests
         World.Load("Game", "propGain");
         World.Frames(2);
         prop = World.Children<Prop>("propManager").First();
-        for (int i = 0; i < 3; i++)
-        {
-            World.Place(prop, World.At(World.Head(World.Player)));
-            World.Frames(1);
-        }
+        World.PickUp(prop, World.Player, 3);
         Assert.Equal("3", World.Text("Camera/propBtn/propLabel"));
         World.NoExceptions();
     }
@@ -112,11 +106,7 @@ public class GameTests
         World.Frames(70);
         RoleFunction player = World.Player;
         InvincibleProp pickUp = World.Children<InvincibleProp>("propManager").First();
-        for (int i = 0; i < 2; i++)
-        {
-            World.Place(pickUp, World.At(World.Head(player)));
-            World.Frames(1);
-        }
+        World.PickUp(pickUp, player, 2);
         Assert.Equal("2", World.Text("Camera/invincibleBtn/invincibleLabel"));
 
         World.Press("Camera/invincibleBtn", true);
@@ -150,13 +140,8 @@ public class GameTests
         InvincibleProp pickUp = World.Children<InvincibleProp>("propManager").First();
         RoleFunction gainer = World.Npc(0);
         gainer.useSkill = "propGain";
-        World.Place(pickUp, World.At(World.Head(gainer)));
-        World.Frames(1);
-        for (int i = 0; i < 3; i++)
-        {
-            World.Place(pickUp, World.At(World.Head(World.Player)));
-            World.Frames(1);
-        }
+        World.PickUp(pickUp, gainer);
+        World.PickUp(pickUp, World.Player, 3);
         Assert.True(gainer.invincibleCount > 1);
         Assert.Equal(2, World.Player.invincibleCount);
     }

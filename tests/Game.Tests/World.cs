@@ -61,6 +61,16 @@ public static class World
 
     public static void PlaceHead(RoleFunction role, Vector3 at) { role.transform.position += Find("").transform.TransformPoint(at) - Head(role).position; }
 
+    // Puts a pick-up on the role's head, a frame each time.
+    public static void PickUp(Component item, RoleFunction role, int times = 1)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Place(item, At(Head(role)));
+            Frames(1);
+        }
+    }
+
     public static Vector3 At(Component c) { return Find("").transform.InverseTransformPoint(c.transform.position); }
 
     public static void NoExceptions() { Assert.Equal("", string.Join("\n", Engine.loggedExceptions)); }
