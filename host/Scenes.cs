@@ -162,10 +162,11 @@ public static class Scenes
         Transform obstacles = Add(root, "obstacleManager", 0, 0, null, typeof(ObstacleManager)).transform;
         foreach (Vector2 at in new[] { new Vector2(450, 450), new Vector2(-450, 450), new Vector2(-450, -450), new Vector2(450, -450) })
             Add(obstacles, "obstacle", at.x, at.y, "obstacle", typeof(UISprite), typeof(Obstacle), typeof(CircleCollider2D)).Radius(50);
-        Add(root, "wallRight", 1450, 0, "wall", typeof(BoxCollider2D)).Box(100, 3000);
-        Add(root, "wallLeft", -1450, 0, "wall", typeof(BoxCollider2D)).Box(100, 3000);
-        Add(root, "wallTop", 0, 1450, "wall", typeof(BoxCollider2D)).Box(3000, 100);
-        Add(root, "wallBottom", 0, -1450, "wall", typeof(BoxCollider2D)).Box(3000, 100);
+        // Thick enough that a flash (110) from an inner face (+-1400) ends inside the wall.
+        Add(root, "wallRight", 1550, 0, "wall", typeof(BoxCollider2D)).Box(300, 3400);
+        Add(root, "wallLeft", -1550, 0, "wall", typeof(BoxCollider2D)).Box(300, 3400);
+        Add(root, "wallTop", 0, 1550, "wall", typeof(BoxCollider2D)).Box(3400, 300);
+        Add(root, "wallBottom", 0, -1550, "wall", typeof(BoxCollider2D)).Box(3400, 300);
     }
 
     static GameObject Role(Transform root, string name, string tag, float x, float y, params Type[] own)

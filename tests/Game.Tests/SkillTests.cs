@@ -167,6 +167,17 @@ public class SkillTests
         World.Frames(1);
         Assert.True(player.isDeath);
 
+        // At the wall the flash jumps the head into it, and the wall meets it again with the flash spent.
+        player = Start("flash");
+        player.transform.up = new Vector3(1, 0, 0);
+        World.PlaceHead(player, new Vector3(1400, 0, 0));
+        World.Frames(1);
+        Assert.False(player.isDeath);
+        Assert.InRange(World.At(World.Head(player)).x, 1500, World.At(World.Get<BoxCollider2D>("wallRight")).x + World.Get<BoxCollider2D>("wallRight").size.x / 2);
+        World.Frames(2);
+        Assert.True(player.isDeath);
+        Assert.True(World.Find("Camera/accountFace").activeSelf);
+
         player = Start("autoGain");
         Held(300);
         Assert.Equal(0.55f, player.curSpeed, 4);

@@ -149,6 +149,7 @@ namespace UnityEngine
                 enabledValue = value;
                 if (this is MonoBehaviour b && !owner.isAsset && owner.activeInHierarchy && b.awoken)
                     Engine.Call(b, value ? "OnEnable" : "OnDisable");
+                if (this is Collider2D col && !value && !owner.isAsset) Engine.EndContacts(col);
             }
         }
     }
