@@ -173,7 +173,8 @@ public class SkillTests
         World.PlaceHead(player, new Vector3(1400, 0, 0));
         World.Frames(1);
         Assert.False(player.isDeath);
-        Assert.InRange(World.At(World.Head(player)).x, 1500, World.At(World.Get<BoxCollider2D>("wallRight")).x + World.Get<BoxCollider2D>("wallRight").size.x / 2);
+        BoxCollider2D wall = World.Get<BoxCollider2D>("wallRight");
+        Assert.InRange(World.At(World.Head(player)).x, 1500, World.At(wall).x + wall.size.x / 2);
         World.Frames(2);
         Assert.True(player.isDeath);
         Assert.True(World.Find("Camera/accountFace").activeSelf);
