@@ -161,7 +161,7 @@ public static class Scenes
         Add(root, "propManager", 0, 0, null, typeof(PropManager));
         Transform obstacles = Add(root, "obstacleManager", 0, 0, null, typeof(ObstacleManager)).transform;
         foreach (Vector2 at in new[] { new Vector2(450, 450), new Vector2(-450, 450), new Vector2(-450, -450), new Vector2(450, -450) })
-            Add(obstacles, "obstacle", at.x, at.y, "obstacle", typeof(UISprite), typeof(Obstacle), typeof(CircleCollider2D)).Radius(50);
+            Add(obstacles, "obstacle", at.x, at.y, "obstacle", typeof(UISprite), typeof(Obstacle), typeof(CircleCollider2D)).Radius(25);
         // Thick enough that a flash (110) from an inner face (+-1400) ends inside the wall.
         Add(root, "wallRight", 1550, 0, "wall", typeof(BoxCollider2D)).Box(300, 3400);
         Add(root, "wallLeft", -1550, 0, "wall", typeof(BoxCollider2D)).Box(300, 3400);

@@ -168,7 +168,8 @@ public class GameTests
         World.Frames(61);
         Assert.False(rival.isImmune);
 
-        RoleFunction other = World.Npc(4);
+        // A rival that is not already turning back from a head-on of its own.
+        RoleFunction other = Enumerable.Range(1, 8).Select(World.Npc).First(n => !n.isReverseMove);
         other.useSkill = "";
         float playerSpeed = player.curSpeed, otherSpeed = other.curSpeed;
         World.PlaceHead(other, World.At(World.Head(player)));

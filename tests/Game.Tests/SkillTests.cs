@@ -157,12 +157,19 @@ public class SkillTests
         RoleFunction player = Start("flash");
         Assert.Equal("icon_flash", World.Get<UISprite>("Camera/buffSprite").spriteName);
         Vector3 up = player.transform.up;
-        World.PlaceHead(player, World.At(World.Find("obstacleManager/obstacle").transform));
+        // The head comes at an obstacle and meets it a few units inside the sum of the two radii.
+        Transform obstacle = World.Find("obstacleManager/obstacle").transform;
+        float reach = obstacle.GetComponent<CircleCollider2D>().radius + World.Head(player).GetComponent<PolygonCollider2D>().radius;
+        World.PlaceHead(player, World.At(obstacle) - up * (reach - 3));
         Vector3 at = World.At(player);
         World.Frames(1);
         Assert.False(player.isDeath);
         Assert.Equal(0.6f, player.curSpeed, 4);
         Assert.InRange(Vector3.Dot(World.At(player) - at, up), 110, 115);
+        World.Frames(2);
+        Assert.False(player.isDeath);
+        Assert.True(player.GetComponent<Skill>().flashTimer > 0);
+        Assert.True(Vector3.Dot(World.At(World.Head(player)) - World.At(obstacle), up) > reach);
         World.PlaceHead(player, new Vector3(1400, 0, 0));
         World.Frames(1);
         Assert.True(player.isDeath);
