@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using LitJson;
@@ -55,7 +56,7 @@ public class AccountFace : MonoBehaviour
         scoreLabel.text = score.ToString();
         rewardLabel.text = ((int)(score * 0.01f)).ToString();//将分数自动换算成游戏币
 
-        PostServerKillCount(killCount);
+        StartCoroutine(PostServerKillCount(killCount));
 
         //记录游戏币至服务器
         MenuFace.UpdateServerGold(rewardLabel.text);
@@ -89,7 +90,7 @@ public class AccountFace : MonoBehaviour
     /// 提交击杀数到服务器
     /// </summary>
     /// <param name="killCount">击杀数</param>
-    private void PostServerKillCount(int killCount)
+    private IEnumerator PostServerKillCount(int killCount)
     {
         JsonData data = new JsonData();
         data["kill"] = killCount.ToString();
@@ -98,6 +99,7 @@ public class AccountFace : MonoBehaviour
         WWW www = new WWW(uploadUrl, Encoding.UTF8.GetBytes(data.ToJson()));
         while (!www.isDone)
         {
+            yield return null;
         }
         string val = Encoding.UTF8.GetString(www.bytes, 0, www.bytes.Length);
         WWWResult GSR = JsonMapper.ToObject<WWWResult>(val);
