@@ -134,6 +134,8 @@ public class ViewFace : MonoBehaviour
         killTweenAlpha.PlayForward();
         killTweenPos.PlayForward();
         killScale.PlayForward();
+        // An earlier pop-up's hide would cut this one short.
+        StopAllCoroutines();
         StartCoroutine(HideKillLabel());
     }
 
