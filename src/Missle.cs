@@ -33,7 +33,7 @@ public class Missle : MonoBehaviour
             if (target.isInvincible || target.isImmune)
                 return;
             self.killCount++;
-            parent.GetComponent<Skill>().noteSpeed = ((target.curSpeed * 10 - 5) / (0.1f + target.ranking * 0.01f)) * 0.001f;
+            parent.GetComponent<Skill>().noteSpeed += ((target.curSpeed * 10 - 5) / (0.1f + target.ranking * 0.01f)) * 0.001f;
 
             target.Death();
             target.Rebirth();
@@ -53,7 +53,7 @@ public class Missle : MonoBehaviour
                 return;
             }
 
-            parent.GetComponent<Skill>().noteSpeed = ((target.curSpeed * 10 - 5) / (0.1f + target.ranking * 0.01f)) * 0.001f;
+            parent.GetComponent<Skill>().noteSpeed += ((target.curSpeed * 10 - 5) / (0.1f + target.ranking * 0.01f)) * 0.001f;
             self.killCount++;
 
             target.Death();

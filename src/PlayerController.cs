@@ -66,7 +66,7 @@ public class PlayerController : MonoBehaviour
         _camera = transform.parent.Find("Camera");
         joystick = _camera.Find("joystick");
         thumb = joystick.Find("thumb");
-        thumbOriginal = thumb.position;
+        thumbOriginal = thumb.localPosition;
         thumbSprite = thumb.GetComponent<UISprite>();
         stick = joystick.GetComponent<Joystick>();
 
@@ -276,8 +276,9 @@ public class PlayerController : MonoBehaviour
             {
                 return;
             }
-            Vector2 thumbScreenPos = UICamera.currentCamera.WorldToScreenPoint(thumb.localPosition);
-            thumbOriginalScreenPos = UICamera.currentCamera.WorldToScreenPoint(thumbOriginal);
+            Vector2 thumbScreenPos = UICamera.currentCamera.WorldToScreenPoint(thumb.position);
+            // The thumb's rest point is taken through the joystick, which moves with the camera.
+            thumbOriginalScreenPos = UICamera.currentCamera.WorldToScreenPoint(joystick.TransformPoint(thumbOriginal));
             // A centred thumb gives no direction, so the previous heading is kept.
             if (thumbScreenPos == thumbOriginalScreenPos || thumb.localPosition == Vector3.zero)
             {

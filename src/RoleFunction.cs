@@ -336,9 +336,10 @@ public class RoleFunction : MonoBehaviour
     }
 
     //限制Npc和玩家速度的最低最高值
+    // During a turn-back the speed is negated, so its size is limited and its sign kept.
     public void LimitCurSpeed()
     {
-        curSpeed = Mathf.Clamp(curSpeed, minSpeed, maxSpeed);
+        curSpeed = isReverseMove ? -Mathf.Clamp(-curSpeed, minSpeed, maxSpeed) : Mathf.Clamp(curSpeed, minSpeed, maxSpeed);
     }
 
     void Update()
@@ -570,8 +571,9 @@ public class RoleFunction : MonoBehaviour
         invincibleCircle.enabled = false;
         invincibleSprite.enabled = false;
         isInvincible = false;
-        // This turns the trail collider back on even if the character is still frozen.
-        trailCol.enabled = true;
+        // While frozen, the trail collider stays off; StasisEnd turns it back on.
+        if (!isStasis)
+            trailCol.enabled = true;
     }
 
     //角色用过的道具方法

@@ -215,6 +215,9 @@ public class Skill : MonoBehaviour
                 airTimer = 0;
                 air = false;
                 isAirUse = false;
+                // The boost is taken back when the time runs out before the distance.
+                if (!isAirEnd)
+                    EndAir();
             }
         }
     }

@@ -21,6 +21,11 @@ public class GameTests
         World.Frames(20);
         Engine.Untouch();
         Assert.Equal(up, player.transform.up);
+        // A touch just left of the joystick's centre steers straight left.
+        Engine.Touch(137, 110);
+        World.Frames(60);
+        Engine.Untouch();
+        Assert.True(player.transform.up.x < -0.99f);
         Assert.True(Vector3.Distance(World.At(World.Find("Camera").transform), World.At(player)) < 60);
         Assert.NotEqual(0, World.Find("obstacleManager/obstacle").transform.localEulerAngles.z);
         Assert.False(player.isDeath);
@@ -124,8 +129,11 @@ public class GameTests
         World.Frames(60);
         Assert.False(player.isInvincible);
 
+        // The shield ends during a turn-back from the wall, and the trail stays off while frozen.
         World.Press("Camera/invincibleBtn", true);
+        World.PlaceHead(player, new Vector3(1400, 0, 0));
         World.Frames(61);
+        Assert.True(player.isStasis && !player.trailCol.enabled);
         World.Press("Camera/invincibleBtn", true);
         Assert.False(player.isInvincible);
         Assert.Equal("0", World.Text("Camera/invincibleBtn/invincibleLabel"));

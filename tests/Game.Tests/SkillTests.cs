@@ -73,6 +73,19 @@ public class SkillTests
         for (int i = 0; i < 60 && !player.GetComponent<Skill>().isAirEnd; i++) World.Frames(1);
         Assert.Equal(0.5f, player.curSpeed, 4);
         Assert.InRange(Vector3.Distance(start, World.At(player)), 500, 530);
+
+        // Steered hard left all the while, the role circles within 500 units until the air time runs out.
+        player = Start("air");
+        World.Press("Camera/skillBtn", true);
+        for (int i = 0; i < 360; i++)
+        {
+            if (i == 359) Assert.Equal(4.5f, player.curSpeed, 4);
+            Vector3 heading = player.transform.up;
+            Engine.Touch(140 - 60 * heading.y, 110 + 60 * heading.x);
+            World.Frames(1);
+        }
+        Engine.Untouch();
+        Assert.Equal(0.5f, player.curSpeed, 4);
     }
 
     [Fact]
@@ -113,6 +126,25 @@ public class SkillTests
         Assert.Equal(1, player.killCount);
         World.Frames(60);
         Assert.True(rival.gameObject.activeInHierarchy && World.Head(rival).gameObject.activeInHierarchy);
+
+        // A kill after the turn-back is paid at the end of the next one, beside a kill made during it.
+        Held(410);
+        World.Press("Camera/skillBtn", true);
+        World.Frames(40);
+        RoleFunction later = Rival(4);
+        World.PlaceHead(later, World.At(missle) + missle.transform.up * 60);
+        World.Frames(3);
+        float noted = player.GetComponent<Skill>().noteSpeed;
+        Assert.True(later.isDeath && noted > 0);
+        Held(437);
+        float speed = player.curSpeed;
+        World.Press("Camera/skillBtn", true);
+        World.Frames(10);
+        World.PlaceHead(rival, World.At(missle) + missle.transform.up * 60);
+        World.Frames(3);
+        Assert.True(rival.isDeath && player.killCount == 3);
+        World.Frames(40);
+        Assert.Equal(speed + noted, player.curSpeed, 4);
     }
 
     [Fact]
@@ -122,7 +154,11 @@ public class SkillTests
         World.Frames(30);
         World.Press("Camera/skillBtn", true);
         Missle missle = World.Children<Missle>("").Single(m => m.parent == player.transform);
-        World.Frames(60);
+        // A reward during the turn-back leaves the role going forward once it ends.
+        World.Frames(10);
+        player.RewardSpeed(0.05f);
+        World.Frames(50);
+        Assert.Equal(0.5f, player.curSpeed, 4);
         Assert.True(player.trailCol.enabled);
         player.curSpeed = 0;
         World.Place(player.trail, World.At(missle) + missle.transform.up * 18);
