@@ -1,5 +1,4 @@
 using CnControls;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -42,7 +41,6 @@ public class PlayerController : MonoBehaviour
 
     float noteCD;
     bool isShieldGetPos = false;
-    static Dictionary<string, int> bv;
 
     private void Awake()
     {
