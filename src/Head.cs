@@ -102,19 +102,19 @@ public class Head : MonoBehaviour
         //碰到其他尾部
         else if (other.tag == "trail")
         {
-            RoleFunction action = other.GetComponent<Trail>().roleFunction;
-            if (action.isImmune || action.isDeath || roleFunction.isImmune || roleFunction.isDeath || action.transform == transform.parent)
+            RoleFunction trailRoleFunction = other.GetComponent<Trail>().roleFunction;
+            if (trailRoleFunction.isImmune || trailRoleFunction.isDeath || roleFunction.isImmune || roleFunction.isDeath || trailRoleFunction.transform == transform.parent)
                 return;
-            if (action.useSkill == "flash" && action.GetComponent<Skill>().flashTimer == 0 && !action.isInvincible)
+            if (trailRoleFunction.useSkill == "flash" && trailRoleFunction.GetComponent<Skill>().flashTimer == 0 && !trailRoleFunction.isInvincible)
             {
-                action.GetComponent<Skill>().UseFlash();
+                trailRoleFunction.GetComponent<Skill>().UseFlash();
                 return;
             }
-            roleFunction.RewardSpeed(((action.curSpeed * 10 - 5) / (0.1f + action.ranking * 0.01f)) * 0.001f);
+            roleFunction.RewardSpeed(((trailRoleFunction.curSpeed * 10 - 5) / (0.1f + trailRoleFunction.ranking * 0.01f)) * 0.001f);
             roleFunction.killCount++;
 
-            action.Death();
-            action.Rebirth();
+            trailRoleFunction.Death();
+            trailRoleFunction.Rebirth();
             if (transform.parent.tag == "npc")          //NPC
             {
                 npcAI.Init();

@@ -54,11 +54,11 @@ public class Prop : MonoBehaviour
         {
             return;
         }
-        int index = UnityEngine.Random.Range(0, propManager.otherPos.Length);
-        transform.localPosition = propManager.otherPos[index];
+        int random = UnityEngine.Random.Range(0, propManager.otherPos.Length);
+        transform.localPosition = propManager.otherPos[random];
         
-        Vector2 tempVec = propManager.resultPos[this.index];
-        propManager.resultPos[this.index] = propManager.otherPos[index];
-        propManager.otherPos[index] = tempVec;
+        Vector2 tempVec = propManager.resultPos[index];
+        propManager.resultPos[index] = propManager.otherPos[random];
+        propManager.otherPos[random] = tempVec;
     }
 }
