@@ -31,8 +31,7 @@ public class Billboard : MonoBehaviour
             }
         }
 
-        int count = rolesList.Count - 0;
-        personalInfo = new PersonalInfo[count];
+        personalInfo = new PersonalInfo[rolesList.Count];
         for (int i = 0; i < personalInfo.Length; i++)
         {
             personalInfo[i] = new PersonalInfo();

@@ -211,7 +211,7 @@ public class NpcAI : MonoBehaviour
                 return;
             }
             target = other.transform;
-            Quaternion quaternion = Quaternion.Euler(0,0,(float)UnityEngine.Random.Range(40, 80)); 
+            Quaternion quaternion = Quaternion.Euler(0,0,UnityEngine.Random.Range(40, 80)); 
             // Rotates the bearing to the obstacle by 40 to 80 degrees, then RoundDir randomly
             // flips it to dodge left or right.
             targetDir = (quaternion * (other.transform.position - head.position).normalized * RoundDir());
@@ -292,7 +292,7 @@ public class NpcAI : MonoBehaviour
                     return;
                 }
 
-                targetDir = (Quaternion.Euler(0, 0, (float)UnityEngine.Random.Range(60, 90)) * (other.transform.position - head.position).normalized);
+                targetDir = (Quaternion.Euler(0, 0, UnityEngine.Random.Range(60, 90)) * (other.transform.position - head.position).normalized);
 
                 avoidTimer = 0;
             }

@@ -134,8 +134,7 @@ public class RoleFunction : MonoBehaviour
         {
             // Range(0, 8) gives 0 to 7, so all eight cases below are reachable. "sword" appears
             // twice, which gives it twice the weight of any other skill.
-            int j = UnityEngine.Random.Range(0, 8);
-            switch (j)
+            switch (UnityEngine.Random.Range(0, 8))
             {
                 case 0:
                     useSkill = "air";
