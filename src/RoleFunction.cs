@@ -579,7 +579,9 @@ public class RoleFunction : MonoBehaviour
     public void PropSkill()
     {
         //缓存当前速度
-        noteCurSpeed = curSpeed;
+        // A second obstacle met while a freeze is pending keeps the speed from before the first.
+        if (!IsInvoking("PropSkillEnd"))
+            noteCurSpeed = curSpeed;
         //将当前速度置0
         curSpeed = 0;
         //角色冻结方法

@@ -83,13 +83,15 @@ public class GameTests
         World.Press("Camera/propBtn", true);
         World.Press("Camera/propBtn", true);
         Assert.Equal("0", World.Text("Camera/propBtn/propLabel"));
-        Assert.Equal(2, World.Find("").transform.Cast<Transform>().Count(t => t.name == "propObstacle(Clone)"));
+        Transform[] obstacles = World.Find("").transform.Cast<Transform>().Where(t => t.name == "propObstacle(Clone)").ToArray();
+        Assert.Equal(2, obstacles.Length);
 
         RoleFunction rival = World.Npc(1);
         float speed = rival.curSpeed;
-        World.Place(dropped.transform, World.At(World.Head(rival)));
+        foreach (Transform obstacle in obstacles)
+            World.Place(obstacle, World.At(World.Head(rival)));
         World.Frames(2);
-        Assert.True(dropped == null);
+        Assert.True(obstacles.All(obstacle => obstacle == null));
         Assert.True(rival.isStasis);
         Assert.Equal(0, rival.curSpeed);
         World.Frames(120);

@@ -160,6 +160,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Pending(this, methodName, Time.time + time)); }
 
+        public bool IsInvoking(string methodName) { return Engine.invokes.Any(p => p.target == this && p.method == methodName); }
+
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
